@@ -39,8 +39,8 @@ namespace GaldaRex
             aClient = client;
             prevUpnpFlag = false;
             curUpnpFlag = false;
-            curNxDomain = NxDomainState.enabled;
-            prevNxDomain = NxDomainState.enabled;
+            curNxDomain = NxDomainState.Enabled;
+            prevNxDomain = NxDomainState.Enabled;
             
             // The initial snapshot must be taken before the timer starts, so that the first tick
             // has previous values to compare against.

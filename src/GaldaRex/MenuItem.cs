@@ -3,7 +3,7 @@ using System;
 namespace GaldaRex
 {
     /// <summary>
-    /// Parallel arrays indexed by the Commands value and sized by cli_cmd_max. An entry that is
+    /// Parallel arrays indexed by the Commands value and sized by cli_cmd_last. An entry that is
     /// never assigned stays null, false or 0, so every command needs a block in LoadMenuItems.
     /// </summary>
     public class MenuItem
@@ -25,9 +25,9 @@ namespace GaldaRex
         public MenuItem()
         {
 
-            // cli_cmd_max must be the last Commands value, because every array length comes from
+            // cli_cmd_last must be the last Commands value, because every array length comes from
             // it.
-            int count = (int)Commands.cli_cmd_max;
+            int count = (int)Commands.cli_cmd_last;
             items = new string[count];
             description = new string[count];
             needsArg = new bool[count];
@@ -71,7 +71,7 @@ namespace GaldaRex
         {
             // Blocks are written by enum index, so their order here does not change the matching
             // order; that follows the enum.
-            int idx = (int)Commands.cli_cmd_config_get_all;
+            int idx = (int)Commands.cfg_get;
             items[idx] = "config get";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
@@ -79,35 +79,35 @@ namespace GaldaRex
             description[idx] = "Returns the hotspot settings: ssid, pass, inet, wifi, and mode.";
 
 
-            idx = (int)Commands.cli_cmd_config_get_ssid;
+            idx = (int)Commands.cfg_get_ssid;
             items[idx] = "config get ssid";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             description[idx] = "Gets the SSID (name of Wi-Fi hotspot)";
 
-            idx = (int)Commands.cli_cmd_config_get_pass;
+            idx = (int)Commands.cfg_get_pass;
             items[idx] = "config get pass";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             description[idx] = "Gets the password for the Wi-Fi hotspot";
 
-            idx = (int)Commands.cli_cmd_config_get_inet;
+            idx = (int)Commands.cfg_get_inet;
             items[idx] = "config get inet";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             description[idx] = "Gets which network interface is being used as the backhaul.  'none' and 'auto' are special values.";
 
-            idx = (int)Commands.cli_cmd_config_get_wifi;
+            idx = (int)Commands.cfg_get_wifi;
             items[idx] = "config get wifi";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             description[idx] = "Gets which Wi-Fi card is being used.";
 
-            idx = (int)Commands.cli_cmd_config_get_mode;
+            idx = (int)Commands.cfg_get_mode;
             items[idx] = "config get mode";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
@@ -115,14 +115,14 @@ namespace GaldaRex
             description[idx] = "Gets the security mode, which consists of [AdHoc|AP], [WPA2,WEP,NONE]";
 
 
-            idx = (int)Commands.cli_cmd_power_management_get_mode;
+            idx = (int)Commands.powermanagement_get;
             items[idx] = "power_management get";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             description[idx] = "RUNNING (default) means hotspot requests Windows not sleep while running, or  NONE does not change power settings.";
 
-            idx = (int)Commands.cli_cmd_power_management_set_mode;
+            idx = (int)Commands.powermanagement_set;
             items[idx] = "power_management set=value";
             needsArg[idx] = true;
             // Prefix up to and including '=': "power_management set=" is 21 characters, and the
@@ -131,7 +131,7 @@ namespace GaldaRex
             getCommand[idx] = false;
             description[idx] = "Change power management: RUNNING means hotspot requests Windows not sleep while running, or  NONE does not change power settings.";
 
-            idx = (int)Commands.cli_cmd_interface_list;
+            idx = (int)Commands.interface_list;
             items[idx] = "interface list";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
@@ -140,7 +140,7 @@ namespace GaldaRex
 
 
 
-            idx = (int)Commands.cli_cmd_interface_info;
+            idx = (int)Commands.interface_info;
             // Only the text up to "name=" (20 characters) is matched. The bracketed part is just a
             // display hint.
             items[idx] = "interface info name=[InterfaceName|InterfaceGuid|InterfaceMac]";
@@ -151,7 +151,7 @@ namespace GaldaRex
 
 
 
-            idx = (int)Commands.cli_cmd_hotspot_start;
+            idx = (int)Commands.hotspot_start;
             items[idx] = "hotspot start";
             needsArg[idx] = true;
             // There is no '=' here, so the whole item (13 characters) is the prefix, and a value
@@ -161,21 +161,21 @@ namespace GaldaRex
             description[idx] = "Start hotspot.";
 
 
-            idx = (int)Commands.cli_cmd_hotspot_stop;
+            idx = (int)Commands.hotspot_stop;
             items[idx] = "hotspot stop";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             description[idx] = "Stop hotspot.";
 
-            idx = (int)Commands.cli_cmd_hotspot_restart;
+            idx = (int)Commands.hotspot_restart;
             items[idx] = "hotspot restart";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = false;
             description[idx] = "Restart hotspot.";
 
-            idx = (int)Commands.cli_cmd_hotspot_status;
+            idx = (int)Commands.hotspot_status;
             items[idx] = "hotspot status";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
@@ -184,7 +184,7 @@ namespace GaldaRex
 
 
 
-            idx = (int)Commands.cli_cmd_hotspot_status_extra;
+            idx = (int)Commands.hotspot_status_clients;
             items[idx] = "hotspot status clients";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
@@ -192,7 +192,7 @@ namespace GaldaRex
 
 
 
-            idx = (int)Commands.cli_cmd_hotspot_last_error;
+            idx = (int)Commands.hotspot_lasterror;
             items[idx] = "hotspot lasterror";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
@@ -200,27 +200,33 @@ namespace GaldaRex
 
 
 
-            idx = (int)Commands.cli_cmd_client_list;
+            idx = (int)Commands.client_list;
             items[idx] = "client list";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
 
 
-            idx = (int)Commands.cli_cmd_client_list_connected;
+            idx = (int)Commands.client_list_connected;
             items[idx] = "client list connected";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
 
 
-            idx = (int)Commands.cli_cmd_client_list_disconnected;
+            idx = (int)Commands.client_list_disconnected;
             items[idx] = "client list disconnected";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
 
-            idx = (int)Commands.cli_cmd_client_info;
+            idx = (int)Commands.client_list_blocked;
+            items[idx] = "client list blocked";
+            needsArg[idx] = false;
+            subStrLen[idx] = 0;
+            getCommand[idx] = true;
+
+            idx = (int)Commands.client_info;
             items[idx] = "client info macAddr";
             needsArg[idx] = true;
             // 11 is the length of "client info" with no trailing space, so the MAC that follows
@@ -228,7 +234,7 @@ namespace GaldaRex
             subStrLen[idx] = 11;
             getCommand[idx] = true;
 
-            idx = (int)Commands.cli_cmd_client_access_internet;
+            idx = (int)Commands.client_access_internet;
             items[idx] = "client access internet macAddr value";
             needsArg[idx] = true;
             // 22 is the length of "client access internet", so the MAC and the allow/disallow
@@ -237,7 +243,7 @@ namespace GaldaRex
             getCommand[idx] = false;
             description[idx] = "Block or unblock client by MAC from accessing Internet.  value is allow or disallow.";
 
-            idx = (int)Commands.cli_cmd_client_access_local;
+            idx = (int)Commands.client_access_local;
             items[idx] = "client access local macAddr value";
             needsArg[idx] = true;
             // 19 is the length of "client access local". The MAC and the value after it are kept
@@ -246,7 +252,7 @@ namespace GaldaRex
             getCommand[idx] = false;
 
 
-            idx = (int)Commands.cli_cmd_client_remove;
+            idx = (int)Commands.client_remove;
             items[idx] = "client remove macAddr";
             needsArg[idx] = true;
             // 13 is the length of "client remove". Everything after it is the MAC argument.
@@ -254,19 +260,19 @@ namespace GaldaRex
             getCommand[idx] = false;
             description[idx] = "Remove a client from the history list.  Does not kick machine off network.";
 
-            idx = (int)Commands.cli_cmd_upnp_server;
+            idx = (int)Commands.upnp_server;
             items[idx] = "upnp server";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             
-            idx = (int)Commands.cli_cmd_upnp_server_onoff;
+            idx = (int)Commands.upnp_server_onoff;
             items[idx] = "upnp server onoff";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             
-            idx = (int)Commands.cli_cmd_upnp_server_onoff_set;
+            idx = (int)Commands.upnp_server_set_onoff;
             items[idx] = "upnp server onoff=value";
             needsArg[idx] = true;
             // 18 is the length of "upnp server onoff=". This differs from "upnp server onoff",
@@ -274,55 +280,55 @@ namespace GaldaRex
             subStrLen[idx] = items[idx].IndexOf('=') + 1;
             getCommand[idx] = false;
             
-            idx = (int)Commands.cli_cmd_upnp_forwarding;
+            idx = (int)Commands.upnp_forwarding;
             items[idx] = "upnp forwarding";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
 
-            idx = (int)Commands.cli_cmd_upnp_forwarding_upstream;
+            idx = (int)Commands.upnp_forwarding_upstream;
             items[idx] = "upnp forwarding upstream";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
 
-            idx = (int)Commands.cli_cmd_upnp_forwarding_onoff;
+            idx = (int)Commands.upnp_forwarding_onoff;
             items[idx] = "upnp forwarding onoff";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             
-            idx = (int)Commands.cli_cmd_upnp_forwarding_onoff_set;
+            idx = (int)Commands.upnp_forwarding_set_onoff;
             items[idx] = "upnp forwarding onoff=value";
             needsArg[idx] = true;
             subStrLen[idx] = items[idx].IndexOf('=') + 1;
             getCommand[idx] = false;
            
-            idx = (int)Commands.cli_cmd_nxdomain;
+            idx = (int)Commands.nxdomain_onoff;
             items[idx] = "nxdomain onoff";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             
-            idx = (int)Commands.cli_cmd_pause_policy;
+            idx = (int)Commands.pause_policy_get;
             items[idx] = "pause_policy get";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
 
-            idx = (int)Commands.cli_cmd_pause_policy_set;
+            idx = (int)Commands.pause_policy_set;
             items[idx] = "pause_policy set=value";
             needsArg[idx] = true;
             subStrLen[idx] = items[idx].IndexOf('=') + 1;
             getCommand[idx] = false;
 
-            idx = (int)Commands.cli_cmd_exit;
+            idx = (int)Commands.exit_loop_mode;
             items[idx] = "exit";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = true;
             
-           idx = (int)Commands.cli_cmd_nxdomain_set;
+           idx = (int)Commands.nxdomain_set_onoff;
             items[idx] = "nxdomain onoff=value";
             needsArg[idx] = true;
             // The set form is matched by its 15-character prefix "nxdomain onoff=". The plain
@@ -330,14 +336,14 @@ namespace GaldaRex
             subStrLen[idx] = items[idx].IndexOf('=') + 1;
             getCommand[idx] = false;
 
-           idx = (int)Commands.cli_cmd_error_list;
+           idx = (int)Commands.all_errors;
             items[idx] = "error list";
             needsArg[idx] = false;
             subStrLen[idx] = 0;
             getCommand[idx] = false;
 
 
-            idx = (int)Commands.cli_cmd_event_mode; // event mode info 
+            idx = (int)Commands.event_mode; // event mode info 
             items[idx] = "event mode";
             needsArg[idx] = false;
             subStrLen[idx] = 0;

@@ -298,7 +298,7 @@ namespace GaldaRex
             {
                 switch (iCmd)
                 {
-                    case (int)Commands.status:
+                    case (int)Commands.cfg_get:
                         {
                             IxledorState state = client.GetState();
 
@@ -336,7 +336,7 @@ namespace GaldaRex
 
                         }
                         break;
-                    case (int)Commands.get_internet:
+                    case (int)Commands.cfg_get_inet:
                         {
                             IxledorState state = client.GetState();
 
@@ -357,25 +357,25 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.get_mode:
+                    case (int)Commands.cfg_get_mode:
                         {
                             IxledorState state = client.GetState();
                             Console.WriteLine("mode: " + state.data.currentAPMode.mode + ", " + state.data.currentAPMode.enc);
                         }
                         break;
-                    case (int)Commands.get_pass:
+                    case (int)Commands.cfg_get_pass:
                         {
                             IxledorState state = client.GetState();
                             Console.WriteLine("pass: " + state.data.password);
                         }
                         break;
-                    case (int)Commands.get_ssid:
+                    case (int)Commands.cfg_get_ssid:
                         {
                             IxledorState state = client.GetState();
                             Console.WriteLine("ssid: " + state.data.ssid);
                         }
                         break;
-                    case (int)Commands.get_wifi:
+                    case (int)Commands.cfg_get_wifi:
                         {
                             IxledorState state = client.GetState();
                             foreach (IxledorNOWInterfaceData data in state.apList)
@@ -388,12 +388,12 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.get_power_management:
+                    case (int)Commands.powermanagement_get:
                         {
                             Console.WriteLine("power_management: " + client.GetPowerManagement());
                         }
                         break;
-                    case (int)Commands.set_power_management:
+                    case (int)Commands.powermanagement_set:
                         {
                             PowerManagementState state = PowerManagementState.None;
 
@@ -416,7 +416,7 @@ namespace GaldaRex
                             client.SetPowerManagement(state);
                         }
                         break;
-                    case (int)Commands.list_adapters:
+                    case (int)Commands.interface_list:
                         {
                             IxledorState state = client.GetState();
 
@@ -430,7 +430,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int) Commands.get_adapter:
+                    case (int) Commands.interface_info:
                         {
                             IxledorState state = client.GetState();
 
@@ -484,7 +484,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.start_config:
+                    case (int)Commands.hotspot_start:
                         {
                             // Split() with no arguments breaks on whitespace. Runs of spaces give
                             // empty tokens, which match no keyword and are skipped.
@@ -918,21 +918,21 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.stop_config:
+                    case (int)Commands.hotspot_stop:
                         {
                             Console.WriteLine("Stopping hotspot...");
                             client.Stop();
                             WaitForStatus(IxledorNOWStatus.status_Stopped);
                         }
                         break;
-                    case (int)Commands.reload_config:
+                    case (int)Commands.hotspot_restart:
                         {
                             Console.WriteLine("Restarting hotstpot...");
                             client.Reload();
                             WaitForStatus(IxledorNOWStatus.status_Started);
                         }
                         break;
-                    case (int)Commands.status_info:
+                    case (int)Commands.hotspot_status:
                         {
                             Console.WriteLine(client.GetStatus().ToString());
 
@@ -973,7 +973,7 @@ namespace GaldaRex
                             Console.WriteLine("clients: " + iClients);
                         }
                         break;
-                    case (int)Commands.get_clients:
+                    case (int)Commands.hotspot_status_clients:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -985,12 +985,12 @@ namespace GaldaRex
                             Console.WriteLine("clients: " + iClients);
                         }
                         break;
-                    case (int)Commands.err:
+                    case (int)Commands.hotspot_lasterror:
                         {
                             DisplayError(client.GetLastResult().err);
                         }
                         break;
-                    case (int)Commands.list_client:
+                    case (int)Commands.client_list:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1012,7 +1012,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.list_connected_client:
+                    case (int)Commands.client_list_connected:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1033,7 +1033,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.list_known_client:
+                    case (int)Commands.client_list_disconnected:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1054,7 +1054,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.list_blocked_client:
+                    case (int)Commands.client_list_blocked:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1075,7 +1075,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.get_client:
+                    case (int)Commands.client_info:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1214,7 +1214,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.remove_client:
+                    case (int)Commands.client_remove:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1227,7 +1227,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.get_upnp_server:
+                    case (int)Commands.upnp_server:
                         {
                             bool serverOn = client.GetUPnPServer();
                             bool isRunning = client.IsUPnPServerRunning();
@@ -1236,7 +1236,7 @@ namespace GaldaRex
                             Console.WriteLine("upnp running: " + (isRunning ? "running" : "not running"));
                         }
                         break;
-                    case (int) Commands.get_upnp_server_is_on:
+                    case (int) Commands.upnp_server_onoff:
                         {
                             if (client.GetUPnPServer())
                             {
@@ -1248,7 +1248,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.set_upnp_server:
+                    case (int)Commands.upnp_server_set_onoff:
                         {
                             // The service is called only when the state actually changes. Any
                             // argument other than "on" or "off" does nothing.
@@ -1262,7 +1262,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.get_upnp_forwarding:
+                    case (int)Commands.upnp_forwarding:
                         {
                             bool isEnabled = client.GetUPnPForwarding();
                             bool hasForwardServer = client.HaveUPnPForwardingServer();
@@ -1270,13 +1270,13 @@ namespace GaldaRex
                             Console.WriteLine("upnp upstream: " + (hasForwardServer ? "present" : "none"));
                         }
                         break;
-                    case (int) Commands.get_upnp_forwarding_have_server : 
+                    case (int) Commands.upnp_forwarding_upstream : 
                         {
                             bool hasForwardServer = client.HaveUPnPForwardingServer();
                             Console.WriteLine("upnp upstream: " + (hasForwardServer ? "present" : "none"));
                         }
                         break;
-                    case (int) Commands.get_upnp_forwarding_is_on:
+                    case (int) Commands.upnp_forwarding_onoff:
                         {
                             bool isEnabled = client.GetUPnPForwarding();
                             if (isEnabled)
@@ -1289,7 +1289,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.set_upnp_forwarding:
+                    case (int)Commands.upnp_forwarding_set_onoff:
                         {
                             if (client.GetUPnPForwarding())
                             {
@@ -1307,12 +1307,12 @@ namespace GaldaRex
                             Console.WriteLine("upnp forwarding: " + cmdArg);
                         }
                         break;
-                    case (int)Commands.get_nxdomain:
+                    case (int)Commands.nxdomain_onoff:
                         {
                             Console.WriteLine("nxdomain: " + client.GetNxDomainHandling().ToString());
                         }
                         break;
-                    case (int)Commands.set_nxdomain:
+                    case (int)Commands.nxdomain_set_onoff:
                         {
                             NxDomainState current = client.GetNxDomainHandling();
                             if (NxDomainState.Enabled == current && cmdArg == "off")
@@ -1329,12 +1329,12 @@ namespace GaldaRex
 
                         }
                         break;
-                    case (int)Commands.get_pause_policy:
+                    case (int)Commands.pause_policy_get:
                         {
                             Console.WriteLine("pause_policy: " + client.GetPausePolicy().ToString());
                         }
                         break;
-                    case (int)Commands.set_pause_policy:
+                    case (int)Commands.pause_policy_set:
                         {
                             IxledorPausePolicy policy = IxledorPausePolicy.PausePolicyNever;
 
@@ -1355,7 +1355,7 @@ namespace GaldaRex
 
                         }
                         break;
-                    case (int)Commands.dump_ecodes:
+                    case (int)Commands.all_errors:
                         {
                             DumpErrorCodes();
                         }

@@ -35,6 +35,7 @@ namespace GaldaRex
         client_list,
         client_list_connected,
         client_list_disconnected,
+        client_list_blocked,
         client_info,
         client_access_local,
         client_access_internet,

@@ -100,6 +100,7 @@ namespace GaldaRex
             top_level += "client list\n";
             top_level += "client list connected\n";
             top_level += "client list disconnected\n";
+            top_level += "client list blocked\n";
             top_level += "client info macAddr\n";
             top_level += "client access [local|internet] macAddr\n";
             top_level += "client access [local|internet] macAddr [allow|disallow]\n";
@@ -185,7 +186,7 @@ namespace GaldaRex
                 }
                 
                 // let's go through our menu items, one at a time to check for something we want
-                for (i = 0; i < (int)Commands.cli_cmd_max; i++)
+                for (i = 0; i < (int)Commands.cli_cmd_last; i++)
                 {
                     if (menuItems.GetNeedsArg((Commands)i))
                     {
