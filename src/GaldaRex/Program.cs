@@ -515,9 +515,8 @@ namespace GaldaRex
                             if (argz.Length != 0 && cmdArg != "Default Command Arg")
                             {
                                 // The five keyword checks run in a fixed order (ssid, pass, inet,
-                                // wifi, mode), and each one moves j forward past its value. So
-                                // "ssid A pass B" is handled in one pass of the loop, and the
-                                // loop's own j++ then skips the token after the last value.
+                                // wifi, mode), and each one leaves j on the last word of its value,
+                                // so the loop's own j++ moves on to the next keyword.
                                 for (int j = 0; j < argz.Length; j++)
                                 {
                                     if (j < argz.Length)
@@ -612,11 +611,10 @@ namespace GaldaRex
                                                                 {
                                                                     tmpName = tmpName + argz[k];
                                                                     tmpName = tmpName + " ";
-                                                                    // After the loop, j points at the next keyword, or
-                                                                    // past the end. The loop's own j++ at the end of the
-                                                                    // pass can then skip that keyword, unless a later
-                                                                    // check in this same pass has already consumed it.
-                                                                    j++;
+                                                                    // j rests on the name's last word, as after a
+                                                                    // one-word value, so the loop's own j++ reads the
+                                                                    // next keyword.
+                                                                    j = k;
                                                                 }
                                                                 else
                                                                 {
@@ -657,20 +655,13 @@ namespace GaldaRex
                                                         if (nameStr != null && !(nameStr.Equals("")))
                                                         {
                                                             Console.WriteLine("Invalid inet adapter : " + nameStr);
-                                                            // This break leaves the argument-parsing for loop,
-                                                            // not the switch. Later keywords are then not read,
-                                                            // and the start still goes ahead if an earlier
-                                                            // keyword was read.
-                                                            break;
+                                                            Environment.Exit(-1);
                                                         }
                                                         else
                                                         {
-                                                            // This path is reached for an unmatched IP. If j has
-                                                            // moved past the end, for example after a name loop,
-                                                            // argz[j] throws and the process exits through the
-                                                            // outer catch.
+                                                            // This path is reached for an unmatched IP.
                                                             Console.WriteLine("Invalid inet adapter : " + argz[j]);
-                                                            break;
+                                                            Environment.Exit(-1);
                                                         }
                                                     }
                                                     else
@@ -723,7 +714,7 @@ namespace GaldaRex
                                                             {
                                                                 tmpName = tmpName + argz[k];
                                                                 tmpName = tmpName + " ";
-                                                                j++;
+                                                                j = k;
                                                             }
                                                             else
                                                             {
@@ -761,12 +752,12 @@ namespace GaldaRex
                                                     if (nameStr != null && !(nameStr.Equals("")))
                                                     {
                                                         Console.WriteLine("Invalid wifi adapter : " + nameStr);
-                                                        break;
+                                                        Environment.Exit(-1);
                                                     }
                                                     else
                                                     {
                                                         Console.WriteLine("Invalid wifi adapter : " + argz[j]);
-                                                        break;
+                                                        Environment.Exit(-1);
                                                     }
                                                 }
                                                 else
@@ -947,10 +938,9 @@ namespace GaldaRex
                             
                             foreach (IxledorNOWInterfaceData data in state.adaptList)
                             {
-                                // This is an exact string comparison, unlike the GUID-aware one
-                                // used elsewhere. If the stored GUID is in a different form, or is
-                                // "none" or "auto", it prints "Default".
-                                if (state.data.internetGuid == data.Guid)
+                                // If the stored GUID is "none" or "auto", or names no adapter
+                                // with internet, it prints "Default".
+                                if (compareGuidStrings(state.data.internetGuid, data.Guid))
                                 {
                                     if (CheckAdapterForInternet(data))
                                     {
@@ -1423,8 +1413,7 @@ namespace GaldaRex
                     {
                         IxledorNOWResult result = client.GetLastResult();
                         DisplayError(result.err);
-                        // The timer is left enabled on this path, so it can still fire 120 seconds
-                        // after the wait began.
+                        timeOutTimer.Enabled = false;
                         break;
                     }
                     

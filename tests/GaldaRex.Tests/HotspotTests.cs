@@ -78,5 +78,30 @@ namespace GaldaRex.Tests
             Assert.StartsWith("status_Error\n", Run("hotspot status"));
             Assert.Equal("error\ncode: 0x1\ntext: No Wi-Fi adapter has the GUID 00000000-0000-0000-0000-0000000000ab\n\n", Run("hotspot lasterror"));
         }
+
+        [Fact]
+        public void KeywordAfterAnAdapterNameIsRead()
+        {
+            Run("hotspot start wifi Wi-Fi pass newpass123");
+            Assert.Equal("pass: newpass123\n\n", Run("config get pass"));
+            Run("hotspot start inet Ethernet ssid NewNet");
+            Assert.Equal("ssid: NewNet\n\n", Run("config get ssid"));
+        }
+
+        [Fact]
+        public void AdapterThatMatchesNoneStopsTheStart()
+        {
+            Assert.Equal("Invalid inet adapter : NoSuchAdapter\n", Run("hotspot start ssid NewNet inet NoSuchAdapter pass newpass123"));
+            Assert.Equal("Invalid wifi adapter : No Such Card\n", Run("hotspot start ssid NewNet wifi No Such Card"));
+            Assert.Equal("ssid: GaldaRexNet\n\n", Run("config get ssid"));
+            Assert.StartsWith("status_Stopped\n", Run("hotspot status"));
+        }
+
+        [Fact]
+        public void StatusFindsTheInternetAdapterByGuidInAnyForm()
+        {
+            Run("hotspot start inet {cd1fa1db-3a25-47db-a48e-1074093f6412}");
+            Assert.Contains("\ninternet: 192.0.2.10\n", Run("hotspot status"));
+        }
     }
 }
