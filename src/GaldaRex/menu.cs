@@ -201,6 +201,7 @@ namespace GaldaRex
                             {
                                 cmd = (Commands)i;
                                 cmdStr = input;
+                                cmdArg = "Default Command Arg";
                                 aGetCmd = menuItems.isGetCommand((Commands)i);
                                 gotOne = true;
                                 break;

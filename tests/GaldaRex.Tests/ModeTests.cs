@@ -38,6 +38,16 @@ namespace GaldaRex.Tests
         }
 
         [Fact]
+        public void LoopStartsWithStoredSettingsAfterACommandWithAnArgument()
+        {
+            string output = Run("-loop", "client info 3C:22:FB:10:20:30\nhotspot start\nhotspot status\nexit\n");
+            Assert.Contains("laptop", output);
+            Assert.Contains("Starting hotspot...default\n", output);
+            Assert.Contains("status_Started\n", output);
+            Assert.EndsWith("Exiting...\n\n", output);
+        }
+
+        [Fact]
         public async Task EventModePrintsAChangeMadeByAnotherRun()
         {
             using (Process events = Start("-event_mode"))
