@@ -29,6 +29,7 @@ namespace GaldaRex
         private bool curUpnpFlag;
         private NxDomainState curNxDomain;
         private NxDomainState prevNxDomain;
+        private readonly object pollLock = new object();
 
         /// <summary>
         /// The constructor never returns. It takes the first snapshot, starts the timer and then
@@ -217,14 +218,18 @@ namespace GaldaRex
         /// <summary>
         /// Runs on a timer thread, not the constructor's thread. The order is fetch, compare, then
         /// swap. Swapping before comparing would make both snapshots equal and print nothing.
+        /// A poll that outlasts the interval holds the lock, so the next tick waits for it.
         /// </summary>
         private void PollElapsed(object sender, ElapsedEventArgs e)
         {
-            Console.WriteLine("Waiting");
-            pollCount++;
-            GetCurrentSnapShot();
-            CompareSnapShots();
-            SwapSnapShots();
+            lock (pollLock)
+            {
+                Console.WriteLine("Waiting");
+                pollCount++;
+                GetCurrentSnapShot();
+                CompareSnapShots();
+                SwapSnapShots();
+            }
         }
     }
 }

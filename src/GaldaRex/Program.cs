@@ -841,12 +841,12 @@ namespace GaldaRex
                                                         if (modeAndEncryptFound) break;
                                                     }
                                                 }
-                                                // An unsupported or malformed mode is reported but
-                                                // does not stop the start. The hotspot still starts
-                                                // with the old mode if another keyword was read.
+                                                // An unsupported or malformed mode is reported and
+                                                // stops the start, as an unknown adapter does.
                                                 if (!modeAndEncryptFound)
                                                 {
                                                     Console.WriteLine("Invalid mode: format is mode [AdHoc|AP],[WPA2|WEP|NONE]");
+                                                    Environment.Exit(-1);
                                                 }
                                             }
                                             else

@@ -182,7 +182,8 @@ namespace GaldaRex
             
                 if (input == "Default Input")
                 {
-                    input = Console.ReadLine();
+                    // End of input ends the run as "exit" does.
+                    input = Console.ReadLine() ?? "exit";
                 }
                 
                 // let's go through our menu items, one at a time to check for something we want
@@ -225,9 +226,9 @@ namespace GaldaRex
                                     extra_params_chars++;
                                 }
                                 // is value quoted? - so string values can contain spaces.
-                                if (input.Substring(extra_params_chars,1) == "\"" ) {
+                                if (extra_params_chars < input.Length && input.Substring(extra_params_chars,1) == "\"" ) {
 	                                extra_params_chars++;
-	                                cmdArg = input.Substring(extra_params_chars,input.Length-(extra_params_chars+1));
+	                                cmdArg = input.Substring(extra_params_chars,Math.Max(0, input.Length-(extra_params_chars+1)));
                                 }
                                 else {
 	                                cmdArg = input.Substring(extra_params_chars,input.Length-extra_params_chars);
@@ -235,8 +236,8 @@ namespace GaldaRex
                                 cmd = (Commands)i;
                                 aGetCmd = menuItems.isGetCommand((Commands)i);
                                 char[] trimChars = {'\"'};
-                                cmdArg.TrimStart(trimChars);
-                                cmdArg.TrimEnd(trimChars);
+                                cmdArg = cmdArg.TrimStart(trimChars);
+                                cmdArg = cmdArg.TrimEnd(trimChars);
                                 if (cmdArg.Length == 0)
                                 {
                                     continue;

@@ -66,7 +66,7 @@ namespace GaldaRex.Tests
         [Fact]
         public void ModeTheAdapterDoesNotSupportIsRefused()
         {
-            Assert.Equal("Invalid mode: format is mode [AdHoc|AP],[WPA2|WEP|NONE]\nhotspot start: no valid sub commands given\n", Run("hotspot start mode AdHoc,WPA2"));
+            Assert.Equal("Invalid mode: format is mode [AdHoc|AP],[WPA2|WEP|NONE]\n", Run("hotspot start ssid Other mode AdHoc,WPA2"));
             Assert.Equal("mode: conn_mode_ap, conn_enc_wpa2\n\n", Run("config get mode"));
         }
 

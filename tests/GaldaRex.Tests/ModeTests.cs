@@ -82,6 +82,9 @@ namespace GaldaRex.Tests
             string output = Run("-once", "config get sid\nconfig get ssid\n");
             Assert.StartsWith("Invalid selection : \n  (config get sid)\n\nEnter a valid command\n", output);
             Assert.EndsWith("ssid: GaldaRexNet\n\n", output);
+            output = Run("-once", "client info \nconfig get ssid\n");
+            Assert.StartsWith("Invalid selection : \n  (client info )\n", output);
+            Assert.EndsWith("ssid: GaldaRexNet\n\n", output);
         }
 
         [Fact]
