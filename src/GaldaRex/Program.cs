@@ -288,17 +288,14 @@ namespace GaldaRex
         /// </summary>
         private static void ProcessCmd(Commands cmd)
         {
-            // The switch is on the integer value of the enum. Each case casts its label the same
-            // way, so the labels and the switch value must keep using the same enum.
-            int iCmd = (int )cmd;
             int iClients = 0;
             string internetAdapter = "Default";
 
             try
             {
-                switch (iCmd)
+                switch (cmd)
                 {
-                    case (int)Commands.cfg_get:
+                    case Commands.cfg_get:
                         {
                             IxledorState state = client.GetState();
 
@@ -336,7 +333,7 @@ namespace GaldaRex
 
                         }
                         break;
-                    case (int)Commands.cfg_get_inet:
+                    case Commands.cfg_get_inet:
                         {
                             IxledorState state = client.GetState();
 
@@ -357,25 +354,25 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.cfg_get_mode:
+                    case Commands.cfg_get_mode:
                         {
                             IxledorState state = client.GetState();
                             Console.WriteLine("mode: " + state.data.currentAPMode.mode + ", " + state.data.currentAPMode.enc);
                         }
                         break;
-                    case (int)Commands.cfg_get_pass:
+                    case Commands.cfg_get_pass:
                         {
                             IxledorState state = client.GetState();
                             Console.WriteLine("pass: " + state.data.password);
                         }
                         break;
-                    case (int)Commands.cfg_get_ssid:
+                    case Commands.cfg_get_ssid:
                         {
                             IxledorState state = client.GetState();
                             Console.WriteLine("ssid: " + state.data.ssid);
                         }
                         break;
-                    case (int)Commands.cfg_get_wifi:
+                    case Commands.cfg_get_wifi:
                         {
                             IxledorState state = client.GetState();
                             foreach (IxledorNOWInterfaceData data in state.apList)
@@ -388,12 +385,12 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.powermanagement_get:
+                    case Commands.powermanagement_get:
                         {
                             Console.WriteLine("power_management: " + client.GetPowerManagement());
                         }
                         break;
-                    case (int)Commands.powermanagement_set:
+                    case Commands.powermanagement_set:
                         {
                             PowerManagementState state = PowerManagementState.None;
 
@@ -416,7 +413,7 @@ namespace GaldaRex
                             client.SetPowerManagement(state);
                         }
                         break;
-                    case (int)Commands.interface_list:
+                    case Commands.interface_list:
                         {
                             IxledorState state = client.GetState();
 
@@ -430,7 +427,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int) Commands.interface_info:
+                    case Commands.interface_info:
                         {
                             IxledorState state = client.GetState();
 
@@ -484,7 +481,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.hotspot_start:
+                    case Commands.hotspot_start:
                         {
                             // Split() with no arguments breaks on whitespace. Runs of spaces give
                             // empty tokens, which match no keyword and are skipped.
@@ -909,21 +906,21 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.hotspot_stop:
+                    case Commands.hotspot_stop:
                         {
                             Console.WriteLine("Stopping hotspot...");
                             client.Stop();
                             WaitForStatus(IxledorNOWStatus.status_Stopped);
                         }
                         break;
-                    case (int)Commands.hotspot_restart:
+                    case Commands.hotspot_restart:
                         {
                             Console.WriteLine("Restarting hotstpot...");
                             client.Reload();
                             WaitForStatus(IxledorNOWStatus.status_Started);
                         }
                         break;
-                    case (int)Commands.hotspot_status:
+                    case Commands.hotspot_status:
                         {
                             Console.WriteLine(client.GetStatus().ToString());
 
@@ -963,7 +960,7 @@ namespace GaldaRex
                             Console.WriteLine("clients: " + iClients);
                         }
                         break;
-                    case (int)Commands.hotspot_status_clients:
+                    case Commands.hotspot_status_clients:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -975,12 +972,12 @@ namespace GaldaRex
                             Console.WriteLine("clients: " + iClients);
                         }
                         break;
-                    case (int)Commands.hotspot_lasterror:
+                    case Commands.hotspot_lasterror:
                         {
                             DisplayError(client.GetLastResult().err);
                         }
                         break;
-                    case (int)Commands.client_list:
+                    case Commands.client_list:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1002,7 +999,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.client_list_connected:
+                    case Commands.client_list_connected:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1023,7 +1020,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.client_list_disconnected:
+                    case Commands.client_list_disconnected:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1044,7 +1041,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.client_list_blocked:
+                    case Commands.client_list_blocked:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1065,7 +1062,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.client_info:
+                    case Commands.client_info:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1088,7 +1085,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.client_access_local:
+                    case Commands.client_access_local:
                         {
                             // With one token the current setting is shown. With two tokens it is
                             // changed. Any other count, or a second token that is neither "allow"
@@ -1148,7 +1145,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.client_access_internet:
+                    case Commands.client_access_internet:
                         {
                             string[] accessSplit = cmdArg.Split();
                             if (accessSplit.Length == 1)
@@ -1204,7 +1201,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.client_remove:
+                    case Commands.client_remove:
                         {
                             foreach (IxledorNOWClientData data in client.GetClients())
                             {
@@ -1217,7 +1214,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.upnp_server:
+                    case Commands.upnp_server:
                         {
                             bool serverOn = client.GetUPnPServer();
                             bool isRunning = client.IsUPnPServerRunning();
@@ -1226,7 +1223,7 @@ namespace GaldaRex
                             Console.WriteLine("upnp running: " + (isRunning ? "running" : "not running"));
                         }
                         break;
-                    case (int) Commands.upnp_server_onoff:
+                    case Commands.upnp_server_onoff:
                         {
                             if (client.GetUPnPServer())
                             {
@@ -1238,7 +1235,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.upnp_server_set_onoff:
+                    case Commands.upnp_server_set_onoff:
                         {
                             // The service is called only when the state actually changes. Any
                             // argument other than "on" or "off" does nothing.
@@ -1252,7 +1249,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.upnp_forwarding:
+                    case Commands.upnp_forwarding:
                         {
                             bool isEnabled = client.GetUPnPForwarding();
                             bool hasForwardServer = client.HaveUPnPForwardingServer();
@@ -1260,13 +1257,13 @@ namespace GaldaRex
                             Console.WriteLine("upnp upstream: " + (hasForwardServer ? "present" : "none"));
                         }
                         break;
-                    case (int) Commands.upnp_forwarding_upstream : 
+                    case Commands.upnp_forwarding_upstream : 
                         {
                             bool hasForwardServer = client.HaveUPnPForwardingServer();
                             Console.WriteLine("upnp upstream: " + (hasForwardServer ? "present" : "none"));
                         }
                         break;
-                    case (int) Commands.upnp_forwarding_onoff:
+                    case Commands.upnp_forwarding_onoff:
                         {
                             bool isEnabled = client.GetUPnPForwarding();
                             if (isEnabled)
@@ -1279,7 +1276,7 @@ namespace GaldaRex
                             }
                         }
                         break;
-                    case (int)Commands.upnp_forwarding_set_onoff:
+                    case Commands.upnp_forwarding_set_onoff:
                         {
                             if (client.GetUPnPForwarding())
                             {
@@ -1297,12 +1294,12 @@ namespace GaldaRex
                             Console.WriteLine("upnp forwarding: " + cmdArg);
                         }
                         break;
-                    case (int)Commands.nxdomain_onoff:
+                    case Commands.nxdomain_onoff:
                         {
                             Console.WriteLine("nxdomain: " + client.GetNxDomainHandling().ToString());
                         }
                         break;
-                    case (int)Commands.nxdomain_set_onoff:
+                    case Commands.nxdomain_set_onoff:
                         {
                             NxDomainState current = client.GetNxDomainHandling();
                             if (NxDomainState.Enabled == current && cmdArg == "off")
@@ -1319,12 +1316,12 @@ namespace GaldaRex
 
                         }
                         break;
-                    case (int)Commands.pause_policy_get:
+                    case Commands.pause_policy_get:
                         {
                             Console.WriteLine("pause_policy: " + client.GetPausePolicy().ToString());
                         }
                         break;
-                    case (int)Commands.pause_policy_set:
+                    case Commands.pause_policy_set:
                         {
                             IxledorPausePolicy policy = IxledorPausePolicy.PausePolicyNever;
 
@@ -1345,17 +1342,17 @@ namespace GaldaRex
 
                         }
                         break;
-                    case (int)Commands.all_errors:
+                    case Commands.all_errors:
                         {
                             DumpErrorCodes();
                         }
                         break;
-                    case (int) Commands.event_mode:
+                    case Commands.event_mode:
                         {
                             EnterEventLoop();
                         }
                         break;
-                    case (int)Commands.exit_loop_mode:
+                    case Commands.exit_loop_mode:
                         {
                             Console.WriteLine("Exiting...");
                         }
