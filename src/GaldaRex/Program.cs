@@ -432,8 +432,8 @@ namespace GaldaRex
                             IxledorState state = client.GetState();
 
                             string guidStr = null;
-                            string ipStr = null; ;
-                            string nameStr = null; ;
+                            string ipStr = null;
+                            string nameStr = null;
 
                             #region str set up
                             // The argument is read first as a GUID, then as an IP address, and
@@ -578,8 +578,8 @@ namespace GaldaRex
                                                 else
                                                 {
                                                     string guidStr = null;
-                                                    string ipStr = null; ;
-                                                    string nameStr = null; ;
+                                                    string ipStr = null;
+                                                    string nameStr = null;
 
                                                     #region str set up
                                                     try
@@ -685,8 +685,8 @@ namespace GaldaRex
                                             if (j < (argz.Length) && isNotAnotherCommand("wifi", argz[j]))
                                             {
                                                 string guidStr = null;
-                                                string ipStr = null; ;
-                                                string nameStr = null; ;
+                                                string ipStr = null;
+                                                string nameStr = null;
 
                                                 #region str set up
                                                 try
