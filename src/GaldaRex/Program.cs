@@ -1096,8 +1096,8 @@ namespace GaldaRex
                             {
                                 if (accessSplit[0].Equals("default"))
                                 {
-                                    ClientAccessRights defualt_access = client.GetDefaultClientAccessRights();
-                                    Console.WriteLine("access.local: " + defualt_access.Local);
+                                    ClientAccessRights default_access = client.GetDefaultClientAccessRights();
+                                    Console.WriteLine("access.local: " + default_access.Local);
                                 }
                                 else
                                 {
@@ -1114,16 +1114,16 @@ namespace GaldaRex
                             {
                                 if (accessSplit[0].Equals("default"))
                                 {
-                                    ClientAccessRights defualt_access = client.GetDefaultClientAccessRights();
+                                    ClientAccessRights default_access = client.GetDefaultClientAccessRights();
                                     if (accessSplit[1].Equals("allow"))
                                     {
-                                        defualt_access.Local = true;
+                                        default_access.Local = true;
                                     }
                                     else if (accessSplit[1].Equals("disallow"))
                                     {
-                                        defualt_access.Local = false;
+                                        default_access.Local = false;
                                     }
-                                    client.SetDefaultClientAccessRights(defualt_access);
+                                    client.SetDefaultClientAccessRights(default_access);
                                 }
                                 else
                                 {
@@ -1152,8 +1152,8 @@ namespace GaldaRex
                             {
                                 if (accessSplit[0].Equals("default"))
                                 {
-                                    ClientAccessRights defualt_access = client.GetDefaultClientAccessRights();
-                                    Console.WriteLine("access.internet: " + defualt_access.Internet);
+                                    ClientAccessRights default_access = client.GetDefaultClientAccessRights();
+                                    Console.WriteLine("access.internet: " + default_access.Internet);
                                 }
                                 else
                                 {
@@ -1170,16 +1170,16 @@ namespace GaldaRex
                             {
                                 if (accessSplit[0].Equals("default"))
                                 {
-                                    ClientAccessRights defualt_access = client.GetDefaultClientAccessRights();
+                                    ClientAccessRights default_access = client.GetDefaultClientAccessRights();
                                     if (accessSplit[1].Equals("allow"))
                                     {
-                                        defualt_access.Internet = true;
+                                        default_access.Internet = true;
                                     }
                                     else if (accessSplit[1].Equals("disallow"))
                                     {
-                                        defualt_access.Internet = false;
+                                        default_access.Internet = false;
                                     }
-                                    client.SetDefaultClientAccessRights(defualt_access);
+                                    client.SetDefaultClientAccessRights(default_access);
                                 }
                                 else
                                 {
