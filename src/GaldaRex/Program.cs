@@ -251,7 +251,7 @@ namespace GaldaRex
                     return g1.Equals(g2);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
@@ -446,14 +446,14 @@ namespace GaldaRex
                                 // compareGuidStrings still matches it against other forms.
                                 guidStr = tmpGuid.ToString();
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 try
                                 {
                                     IPAddress tmpIP = IPAddress.Parse(cmdArg);
                                     ipStr = tmpIP.ToString();
                                 }
-                                catch (Exception ee)
+                                catch (Exception)
                                 {
                                     nameStr = cmdArg;
                                 }
@@ -587,14 +587,14 @@ namespace GaldaRex
                                                         Guid tmpGuid = new Guid(argz[j]);
                                                         guidStr = tmpGuid.ToString();
                                                     }
-                                                    catch (Exception e)
+                                                    catch (Exception)
                                                     {
                                                         try
                                                         {
                                                             IPAddress tmpIP = IPAddress.Parse(argz[j]);
                                                             ipStr = tmpIP.ToString();
                                                         }
-                                                        catch (Exception ee)
+                                                        catch (Exception)
                                                         {
                                                             //check if there are more param words
                                                             string tmpName = "";
@@ -694,14 +694,14 @@ namespace GaldaRex
                                                     Guid tmpGuid = new Guid(argz[j]);
                                                     guidStr = tmpGuid.ToString();
                                                 }
-                                                catch (Exception e)
+                                                catch (Exception)
                                                 {
                                                     try
                                                     {
                                                         IPAddress tmpIP = IPAddress.Parse(argz[j]);
                                                         ipStr = tmpIP.ToString();
                                                     }
-                                                    catch (Exception ee)
+                                                    catch (Exception)
                                                     {
                                                         //check if there are more param words
                                                         string tmpName = "";
