@@ -1442,7 +1442,7 @@ namespace GaldaRex
         {
             // Any work of the event mode is done inside EventMode's constructor; the object is not
             // used after that.
-            EventMode EventMaker = new EventMode(client);
+            new EventMode(client);
         }
 
         private static void DumpErrorCodes()
